@@ -50,12 +50,12 @@ namespace Plugin.DownloadManager
             Url = url;
         }
 
-        public string Url { get; }
+        internal string Url { get; }
 
         public DownloadFileStatus Status
         {
             get => (DownloadFileStatus)status;
-            set => status = (int)value;
+            internal set => status = (int)value;
         }
     }
 

@@ -14,7 +14,7 @@ namespace Firebase.Storage
             StorageBucket = storageBucket;
         }
 
-        public string StorageBucket { get; }
+        internal string StorageBucket { get; }
 
         public FirebaseStorageReference Child(string childRoot)
         {
