@@ -17,7 +17,6 @@ namespace WatchFace.Tests
     public abstract class AppTest : IDisposable
     {
         protected readonly string Storage = Directory.CreateTempSubdirectory().FullName;
-        protected readonly string DataFolder = Directory.CreateTempSubdirectory().FullName;
         private readonly HttpListener server;
 
         protected AppTest()
@@ -28,10 +27,15 @@ namespace WatchFace.Tests
             free.Stop();
             server = StorageServer.StorageServer.Start(Storage, port);
             Environment.SetEnvironmentVariable("FIREBASE_STORAGE_EMULATOR_HOST", "127.0.0.1:" + port);
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataFolder);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName);
         }
 
         public void Dispose() => server.Stop();
+
+        /// <summary>
+        /// The path of a file the app keeps in its data folder.
+        /// </summary>
+        protected static string AppFile(string name) => Path.Combine(StartLive.DataFolder, name);
 
         /// <summary>
         /// Writes the object into the served folder.

@@ -1,6 +1,5 @@
 using System.Linq;
 using WatchFace.Host;
-using Xamarin.Forms;
 using Xunit;
 
 namespace WatchFace.Tests
@@ -15,8 +14,7 @@ namespace WatchFace.Tests
             Phone phone = null;
             var output = Run("", (p, _) => phone = p);
 
-            var tabs = (TabbedPage)phone.App.MainPage;
-            Assert.Equal(new[] { "Free", "Premium", "Upload", "Settings" }, tabs.Children.Select(p => p.Title));
+            Assert.Equal(new[] { "Free", "Premium", "Upload", "Settings" }, phone.Tabs.Children.Select(p => p.Title));
             Assert.Equal(new[] { "ad: ca-app-pub-0000000000000000/0000000000", "ad: YOUR_ADMOB_INTERSTITIAL_UNIT_ID" }, output);
         }
 

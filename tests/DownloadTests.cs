@@ -21,11 +21,11 @@ namespace WatchFace.Tests
         /// </summary>
         private void WatchOverlay(Host.Phone phone, TextWriter output, string fileName)
         {
-            var free = ((TabbedPage)phone.App.MainPage).Children[0];
+            var free = phone.Tabs.Children[0];
             var st1 = free.FindByName<StackLayout>("st1");
             var act1 = free.FindByName<ActivityIndicator>("act1");
             var grd1 = free.FindByName<Grid>("grd1");
-            var file = Path.Combine(DataFolder, "WatchFace", fileName);
+            var file = AppFile(fileName);
             foreach (var element in new VisualElement[] { st1, act1, grd1 })
             {
                 element.PropertyChanged += (sender, e) => output.WriteLine(
@@ -43,7 +43,7 @@ namespace WatchFace.Tests
             Assert.Contains("overlay True True True, grid False, file False", output);
             Assert.Equal("overlay False False False, grid True, file True", output.Last(line => line.StartsWith("overlay")));
             Assert.Equal("live wallpaper: 16", output.Last(line => !line.StartsWith("overlay")));
-            var local = Path.Combine(DataFolder, "WatchFace", "1unw.gif");
+            var local = AppFile("1unw.gif");
             Assert.Equal("first", File.ReadAllText(local));
 
             Serve(Bucket, "1unw.gif", Encoding.ASCII.GetBytes("changed"));
@@ -85,7 +85,7 @@ namespace WatchFace.Tests
                     "live wallpaper: 3",
                 }, output.Skip(2).Where(line => line != ""));
             }
-            Assert.False(File.Exists(Path.Combine(DataFolder, "WatchFace", "1unw.gif")));
+            Assert.False(File.Exists(AppFile("1unw.gif")));
         }
 
         [Fact]
@@ -94,7 +94,7 @@ namespace WatchFace.Tests
             Serve("wallpaper-bucket.example", "today.png", Encoding.ASCII.GetBytes("featured"));
             Page premium = null;
 
-            var output = Run("tab Premium\ntab Free\ntab Premium", (phone, _) => premium = ((TabbedPage)phone.App.MainPage).Children[1]);
+            var output = Run("tab Premium\ntab Free\ntab Premium", (phone, _) => premium = phone.Tabs.Children[1]);
 
             var ad = "ad: ca-app-pub-XXXXXXXXXXXXXXXX/XXXXXXXXXX";
             Assert.Equal(new[] { ad, ad }, output.Skip(2));
@@ -113,7 +113,7 @@ namespace WatchFace.Tests
         public void ActiveDownloadStatesKeepWaitingAndFinishedOnesEndIt()
         {
             Page[] tabs = null;
-            Run("", (phone, _) => tabs = ((TabbedPage)phone.App.MainPage).Children.ToArray());
+            Run("", (phone, _) => tabs = phone.Tabs.Children.ToArray());
             Func<IDownloadFile, bool>[] rules = { ((MainPage)tabs[0]).IsDownloading, ((Page2)tabs[1]).IsDownloading };
 
             foreach (var isDownloading in rules)
@@ -132,11 +132,11 @@ namespace WatchFace.Tests
         {
             Serve(Bucket, "1uUh.gif", Encoding.ASCII.GetBytes("second"));
             Page2 premium = null;
-            Run("", (phone, _) => premium = (Page2)((TabbedPage)phone.App.MainPage).Children[1]);
+            Run("", (phone, _) => premium = (Page2)phone.Tabs.Children[1]);
             var url = await new Firebase.Storage.FirebaseStorage(Bucket).Child("1uUh.gif").GetDownloadUrlAsync();
 
             Assert.False(await premium.FileDownloadedTest(url, "1uUh.gif"));
-            Assert.Equal("second", File.ReadAllText(Path.Combine(DataFolder, "WatchFace", "1uUh.gif")));
+            Assert.Equal("second", File.ReadAllText(AppFile("1uUh.gif")));
         }
     }
 }

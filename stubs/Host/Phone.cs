@@ -50,7 +50,7 @@ namespace WatchFace.Host
 
         public StartLive LiveWallpaper { get; }
 
-        private TabbedPage Tabs => (TabbedPage)App.MainPage;
+        public TabbedPage Tabs => (TabbedPage)App.MainPage;
 
         public static void Main()
         {
