@@ -52,7 +52,7 @@ namespace WatchFace.Host
         /// The app's data folder: WatchFace under the user's local application data.
         /// </summary>
         public static string DataFolder => Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "WatchFace");
+            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "WatchFace");
 
         public bool start(string index)
         {
