@@ -77,7 +77,7 @@ namespace WatchFace
         /// Ensures fileName exists locally, downloading LinkToFile into the path given by
         /// setFilePath when it does not. When the file already exists, this returns false at once
         /// with no network use. Otherwise it does not return until the download manager reports a
-        /// finished state.
+        /// finished state, and throws when the download did not complete.
         /// </summary>
         public async Task<bool> FileDownloadedTest(string LinkToFile,string fileName)
         {
@@ -107,26 +107,31 @@ namespace WatchFace
                     // This is set before polling so the loop body runs at least once. The first
                     // status check therefore happens only after one full delay.
                     isDownloading = true;
+                    var idlePolls = 0;
 
-                    while (isDownloading)
+                    while (isDownloading && idlePolls < 6)
                     {
                         // Status is polled every 10 seconds, so a finished download is noticed up
                         // to 10 s late. Even a very small file keeps the overlay up for at least
                         // 10 s.
                         await Task.Delay(10000);
-                        // The loop has no timeout. A download that stays PAUSED or PENDING keeps
-                        // this method, and the overlay, waiting indefinitely.
+                        // A download that stays PAUSED or PENDING, e.g. waiting for network, ends
+                        // the wait after six polls in a row that do not find it running.
                         isDownloading = IsDownloading(file);
+                        idlePolls = file.Status == DownloadFileStatus.RUNNING ? 0 : idlePolls + 1;
+                    }
+                    if (file.Status != DownloadFileStatus.COMPLETED)
+                    {
+                        throw new Exception("The download of " + fileName + " did not complete");
                     }
                 }
             }
             catch (Exception ex)
             {
-
+                throw;
             }
-            // The loop exits only when IsDownloading returns false, so completed, cancelled and
-            // failed downloads all return false here. True is returned only if an exception is
-            // thrown after Start succeeded.
+            // Errors, and downloads that failed, were cancelled or never finished, throw to the
+            // caller, so false is returned once the file is present.
             return isDownloading;
         }
 
@@ -160,8 +165,8 @@ namespace WatchFace
                     }
 
                     default:
-                        // A status outside the listed ones throws here. In FileDownloadedTest that
-                        // exception is caught and ends the wait with isDownloading still true.
+                        // A status outside the listed ones throws here, and FileDownloadedTest
+                        // passes that exception on to its caller.
                         throw new ArgumentOutOfRangeException();
                 }
             }
@@ -173,7 +178,7 @@ namespace WatchFace
         /// Runs when a gallery row is picked. For remote entries it shows the busy overlay,
         /// resolves the storage URL, waits for the file to exist locally, then hides the overlay.
         /// Every entry then ends in the same start call. Any exception lands in the catch below,
-        /// which only restores the UI.
+        /// which restores the UI and tells the user the file could not be had.
         /// </summary>
         private async void Handle_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
@@ -223,9 +228,8 @@ namespace WatchFace
                             // applies to files already cached.
                             video = await new FirebaseStorage("YOUR_PROJECT_ID.appspot.com")
                                     .Child("1unw.gif").GetDownloadUrlAsync();
-                            // The bool result is not read. The overlay is hidden whether the
-                            // download completed, failed or was cancelled, and start runs in every
-                            // case.
+                            // A download that does not complete throws, so the catch below hides
+                            // the overlay and start does not run.
                             await FileDownloadedTest(video,"1unw.gif");
                         // This undoes the opening block. It must always run after the wait, or the
                         // page stays disabled behind the indicator.
@@ -840,6 +844,10 @@ namespace WatchFace
                     act1.IsRunning = false;
                     grd1.IsEnabled = true;
                 });
+                if (e.SelectedItem != null)
+                {
+                    await DisplayAlert("Download failed", "This wallpaper could not be downloaded, please try again", "Ok");
+                }
             }
         }
 

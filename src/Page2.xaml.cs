@@ -15,6 +15,8 @@ namespace WatchFace
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Page2 : ContentPage
     {
+        private static readonly HttpClient httpClient = new HttpClient();
+
         /// <summary>
         /// Resolves a download URL for the fixed object today.png in the bucket; any storage error
         /// propagates to the caller.
@@ -40,11 +42,10 @@ namespace WatchFace
                 if (CrossConnectivity.Current.IsConnected)
                 {
                     string url = await getDownloadURl();
-                    HttpClient httpClient = new HttpClient();
-                    Stream stream = await httpClient.GetStreamAsync(url);
-                    // The factory hands back the same already-opened stream on every call, so the
-                    // image can read it only once.
-                    img1.Source = ImageSource.FromStream(() => stream);
+                    byte[] bytes = await httpClient.GetByteArrayAsync(url);
+                    // The factory hands out a new stream over the downloaded bytes on every call,
+                    // so the image can read it again.
+                    img1.Source = ImageSource.FromStream(() => new MemoryStream(bytes));
                 }
                 // Runs on every appearance of the page, after the image load when online, so a
                 // failure in the download also skips the ad.
@@ -293,7 +294,7 @@ namespace WatchFace
         }
         /// <summary>
         /// Downloads LinkToFile under fileName only when IStartLive reports the file missing, and
-        /// waits for the download to finish before returning.
+        /// waits for the download to finish before returning; throws when it did not complete.
         /// </summary>
         public async Task<bool> FileDownloadedTest(string LinkToFile, string fileName)
         {
@@ -321,23 +322,28 @@ namespace WatchFace
                         downloadManager.Start(file);
                     });
                     isDownloading = true;
+                    var idlePolls = 0;
                     // Polls the status every 10 seconds until IsDownloading reports a terminal
-                    // state; INITIALIZED, PENDING, RUNNING and PAUSED keep the loop going, so a
-                    // paused download blocks this method indefinitely.
-                    while (isDownloading)
+                    // state; INITIALIZED, PENDING, RUNNING and PAUSED keep the loop going, but a
+                    // download not found running six polls in a row ends the wait.
+                    while (isDownloading && idlePolls < 6)
                     {
                         await Task.Delay(10_000);
                         isDownloading = IsDownloading(file);
+                        idlePolls = file.Status == DownloadFileStatus.RUNNING ? 0 : idlePolls + 1;
+                    }
+                    if (file.Status != DownloadFileStatus.COMPLETED)
+                    {
+                        throw new Exception("The download of " + fileName + " did not complete");
                     }
                 }
             }
             catch (Exception ex)
             {
-
+                throw;
             }
-            // Returns false when the file already existed, when the loop ended normally, or when
-            // an exception was thrown before the flag was set; it stays true only if an exception
-            // escapes during polling.
+            // Returns false when the file already existed or was downloaded; errors and downloads
+            // that did not complete throw to the caller.
             return isDownloading;
         }
         /// <summary>

@@ -54,12 +54,22 @@ namespace WatchFace.Tests
         }
 
         [Fact]
-        public void MissingObjectStartsNothingAndRestoresTheGrid()
+        public void MissingObjectOrFailedDownloadStartsNothingAndRestoresTheGrid()
         {
+            var failed = "alert: Download failed | This wallpaper could not be downloaded, please try again | Ok";
             var output = Run("select 18", (phone, log) => WatchOverlay(phone, log, "Dv9E.gif"));
 
             Assert.Contains("overlay True True True, grid False, file False", output);
             Assert.Equal("overlay False False False, grid True, file False", output.Last());
+            Assert.Contains(failed, output);
+            Assert.DoesNotContain(output, line => line.StartsWith("live wallpaper"));
+
+            // The file can't be written where the download goes.
+            Serve(Bucket, "1uUh.gif", Encoding.ASCII.GetBytes("second"));
+            Directory.CreateDirectory(AppFile("1uUh.gif"));
+            output = Run("select 17");
+
+            Assert.Contains(failed, output);
             Assert.DoesNotContain(output, line => line.StartsWith("live wallpaper"));
         }
 
