@@ -86,8 +86,8 @@ namespace WatchFace
             {
                 // The existence check uses fileName alone. A partial or stale file with the same
                 // name counts as present and is never fetched again.
-                var check = DependencyService.Get<IStartLive>().checkFileExists(fileName);
-                if (check == false)
+                var fileExists = DependencyService.Get<IStartLive>().checkFileExists(fileName);
+                if (fileExists == false)
                 {
                     IDownloadManager downloadManager = Plugin.DownloadManager.CrossDownloadManager.Current;
                     // PathNameForDownloadedFile belongs to the shared CrossDownloadManager.Current
@@ -186,15 +186,15 @@ namespace WatchFace
             {
                 var video = "";
                 // ListView also raises ItemSelected with a null SelectedItem when the selection is
-                // cleared. playPath is then null, the index read throws, and the catch ends the
-                // handler without starting anything.
-                var playPath = e.SelectedItem as images;
+                // cleared. selectedImage is then null, the index read throws, and the catch ends
+                // the handler without starting anything.
+                var selectedImage = e.SelectedItem as images;
                 var downloadManager = CrossDownloadManager.Current;
 				// Entries from 16 up are fetched from cloud storage, so they need a connection;
 				// entries 1 to 15 skip both this check and the switch and go straight to start.
 				// Convert.ToInt32 relies on index always holding a plain integer string such as
 				// "16".
-				if (Convert.ToInt32(playPath.index) >= 16) {
+				if (Convert.ToInt32(selectedImage.index) >= 16) {
 					if (!CrossConnectivity.Current.IsConnected) {
                         await DisplayAlert("No connectivity",
                             "Internet connection isrequired to download some files", "Ok");
@@ -204,7 +204,7 @@ namespace WatchFace
             // The case labels must match the index strings built in the constructor. An index with
             // no case here, including 1 to 15, goes directly to start with no download. Adding a
             // remote entry needs both a list item and a case.
-            switch (playPath.index)
+            switch (selectedImage.index)
             {
                 case "16":
 
@@ -824,10 +824,10 @@ namespace WatchFace
             // start receives the same index string used for the switch, not the file name. The
             // mapping from index to file is therefore implied on both sides and must stay in step
             // with the cases above.
-            var check= DependencyService.Get<IStartLive>().start(playPath.index);
+            var started= DependencyService.Get<IStartLive>().start(selectedImage.index);
             // A false result is taken as the device lacking live wallpaper support. No retry is
             // made.
-            if (!check)
+            if (!started)
             {
                 await DisplayAlert("Not supported", "This app is not supported in this device", "Ok");
             }

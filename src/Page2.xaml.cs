@@ -21,7 +21,7 @@ namespace WatchFace
         /// Resolves a download URL for the fixed object today.png in the bucket; any storage error
         /// propagates to the caller.
         /// </summary>
-        public async Task<string> getDownloadURl()
+        public async Task<string> getDownloadUrl()
         {
             return await new FirebaseStorage("wallpaper-bucket.example")
                 .Child("today.png")
@@ -41,7 +41,7 @@ namespace WatchFace
                 // When offline, the featured image is skipped and only the interstitial is shown.
                 if (CrossConnectivity.Current.IsConnected)
                 {
-                    string url = await getDownloadURl();
+                    string url = await getDownloadUrl();
                     byte[] bytes = await httpClient.GetByteArrayAsync(url);
                     // The factory hands out a new stream over the downloaded bytes on every call,
                     // so the image can read it again.
