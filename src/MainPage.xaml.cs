@@ -96,8 +96,7 @@ namespace WatchFace
                     // named by the most recent assignment.
                     CrossDownloadManager.Current.PathNameForDownloadedFile = downloadFile =>
                     {
-                        var path = DependencyService.Get<IStartLive>().setFilePath(fileName);
-                        return path;
+                        return DependencyService.Get<IStartLive>().setFilePath(fileName);
                     };
 
                     var file = downloadManager.CreateDownloadFile(LinkToFile);
@@ -189,7 +188,6 @@ namespace WatchFace
                 // cleared. selectedImage is then null, the index read throws, and the catch ends
                 // the handler without starting anything.
                 var selectedImage = e.SelectedItem as images;
-                var downloadManager = CrossDownloadManager.Current;
 				// Entries from 16 up are fetched from cloud storage, so they need a connection;
 				// entries 1 to 15 skip both this check and the switch and go straight to start.
 				// Convert.ToInt32 relies on index always holding a plain integer string such as

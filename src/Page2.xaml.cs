@@ -310,8 +310,7 @@ namespace WatchFace
                     // until another caller replaces it.
                     CrossDownloadManager.Current.PathNameForDownloadedFile = downloadFile =>
                     {
-                        string name = fileName;
-                        return DependencyService.Get<IStartLive>().setFilePath(name);
+                        return DependencyService.Get<IStartLive>().setFilePath(fileName);
                     };
                     var file = downloadManager.CreateDownloadFile(LinkToFile);
 
