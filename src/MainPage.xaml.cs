@@ -82,52 +82,45 @@ namespace WatchFace
         public async Task<bool> FileDownloadedTest(string LinkToFile,string fileName)
         {
             bool isDownloading = false;
-            try
+            // The existence check uses fileName alone. A partial or stale file with the same
+            // name counts as present and is never fetched again.
+            var fileExists = DependencyService.Get<IStartLive>().checkFileExists(fileName);
+            if (fileExists == false)
             {
-                // The existence check uses fileName alone. A partial or stale file with the same
-                // name counts as present and is never fetched again.
-                var fileExists = DependencyService.Get<IStartLive>().checkFileExists(fileName);
-                if (fileExists == false)
+                IDownloadManager downloadManager = Plugin.DownloadManager.CrossDownloadManager.Current;
+                // PathNameForDownloadedFile belongs to the shared CrossDownloadManager.Current
+                // instance, not to this download. Each call replaces it, and the lambda
+                // captures this call's fileName. The file started just below is therefore
+                // named by the most recent assignment.
+                CrossDownloadManager.Current.PathNameForDownloadedFile = downloadFile =>
                 {
-                    IDownloadManager downloadManager = Plugin.DownloadManager.CrossDownloadManager.Current;
-                    // PathNameForDownloadedFile belongs to the shared CrossDownloadManager.Current
-                    // instance, not to this download. Each call replaces it, and the lambda
-                    // captures this call's fileName. The file started just below is therefore
-                    // named by the most recent assignment.
-                    CrossDownloadManager.Current.PathNameForDownloadedFile = downloadFile =>
-                    {
-                        return DependencyService.Get<IStartLive>().setFilePath(fileName);
-                    };
+                    return DependencyService.Get<IStartLive>().setFilePath(fileName);
+                };
 
-                    var file = downloadManager.CreateDownloadFile(LinkToFile);
-                    // Start runs through Task.Run so the call does not block the UI thread. The
-                    // second argument lets the transfer use mobile data as well as Wi-Fi.
-                    await Task.Run(() => { downloadManager.Start(file, true); });
-                    // This is set before polling so the loop body runs at least once. The first
-                    // status check therefore happens only after one full delay.
-                    isDownloading = true;
-                    var idlePolls = 0;
+                var file = downloadManager.CreateDownloadFile(LinkToFile);
+                // Start runs through Task.Run so the call does not block the UI thread. The
+                // second argument lets the transfer use mobile data as well as Wi-Fi.
+                await Task.Run(() => { downloadManager.Start(file, true); });
+                // This is set before polling so the loop body runs at least once. The first
+                // status check therefore happens only after one full delay.
+                isDownloading = true;
+                var idlePolls = 0;
 
-                    while (isDownloading && idlePolls < 6)
-                    {
-                        // Status is polled every 10 seconds, so a finished download is noticed up
-                        // to 10 s late. Even a very small file keeps the overlay up for at least
-                        // 10 s.
-                        await Task.Delay(10000);
-                        // A download that stays PAUSED or PENDING, e.g. waiting for network, ends
-                        // the wait after six polls in a row that do not find it running.
-                        isDownloading = IsDownloading(file);
-                        idlePolls = file.Status == DownloadFileStatus.RUNNING ? 0 : idlePolls + 1;
-                    }
-                    if (file.Status != DownloadFileStatus.COMPLETED)
-                    {
-                        throw new Exception("The download of " + fileName + " did not complete");
-                    }
+                while (isDownloading && idlePolls < 6)
+                {
+                    // Status is polled every 10 seconds, so a finished download is noticed up
+                    // to 10 s late. Even a very small file keeps the overlay up for at least
+                    // 10 s.
+                    await Task.Delay(10000);
+                    // A download that stays PAUSED or PENDING, e.g. waiting for network, ends
+                    // the wait after six polls in a row that do not find it running.
+                    isDownloading = IsDownloading(file);
+                    idlePolls = file.Status == DownloadFileStatus.RUNNING ? 0 : idlePolls + 1;
                 }
-            }
-            catch (Exception ex)
-            {
-                throw;
+                if (file.Status != DownloadFileStatus.COMPLETED)
+                {
+                    throw new Exception("The download of " + fileName + " did not complete");
+                }
             }
             // Errors, and downloads that failed, were cancelled or never finished, throw to the
             // caller, so false is returned once the file is present.

@@ -299,47 +299,40 @@ namespace WatchFace
         public async Task<bool> FileDownloadedTest(string LinkToFile, string fileName)
         {
             bool isDownloading = false;
-            try
+            var fileExists = DependencyService.Get<IStartLive>().checkFileExists(fileName);
+            if (!fileExists) // will return true or false, you get the idea
             {
-                var fileExists = DependencyService.Get<IStartLive>().checkFileExists(fileName);
-                if (!fileExists) // will return true or false, you get the idea
+                var downloadManager = CrossDownloadManager.Current;
+                // The path callback is set on the shared CrossDownloadManager instance before
+                // the file is created, so every download started afterwards uses this fileName
+                // until another caller replaces it.
+                CrossDownloadManager.Current.PathNameForDownloadedFile = downloadFile =>
                 {
-                    var downloadManager = CrossDownloadManager.Current;
-                    // The path callback is set on the shared CrossDownloadManager instance before
-                    // the file is created, so every download started afterwards uses this fileName
-                    // until another caller replaces it.
-                    CrossDownloadManager.Current.PathNameForDownloadedFile = downloadFile =>
-                    {
-                        return DependencyService.Get<IStartLive>().setFilePath(fileName);
-                    };
-                    var file = downloadManager.CreateDownloadFile(LinkToFile);
+                    return DependencyService.Get<IStartLive>().setFilePath(fileName);
+                };
+                var file = downloadManager.CreateDownloadFile(LinkToFile);
 
-                    // Start runs on a thread-pool thread; the method continues once Start returns,
-                    // and completion is then detected only by polling.
-                    await Task.Run(() =>
-                    {
-                        downloadManager.Start(file);
-                    });
-                    isDownloading = true;
-                    var idlePolls = 0;
-                    // Polls the status every 10 seconds until IsDownloading reports a terminal
-                    // state; INITIALIZED, PENDING, RUNNING and PAUSED keep the loop going, but a
-                    // download not found running six polls in a row ends the wait.
-                    while (isDownloading && idlePolls < 6)
-                    {
-                        await Task.Delay(10_000);
-                        isDownloading = IsDownloading(file);
-                        idlePolls = file.Status == DownloadFileStatus.RUNNING ? 0 : idlePolls + 1;
-                    }
-                    if (file.Status != DownloadFileStatus.COMPLETED)
-                    {
-                        throw new Exception("The download of " + fileName + " did not complete");
-                    }
+                // Start runs on a thread-pool thread; the method continues once Start returns,
+                // and completion is then detected only by polling.
+                await Task.Run(() =>
+                {
+                    downloadManager.Start(file);
+                });
+                isDownloading = true;
+                var idlePolls = 0;
+                // Polls the status every 10 seconds until IsDownloading reports a terminal
+                // state; INITIALIZED, PENDING, RUNNING and PAUSED keep the loop going, but a
+                // download not found running six polls in a row ends the wait.
+                while (isDownloading && idlePolls < 6)
+                {
+                    await Task.Delay(10_000);
+                    isDownloading = IsDownloading(file);
+                    idlePolls = file.Status == DownloadFileStatus.RUNNING ? 0 : idlePolls + 1;
                 }
-            }
-            catch (Exception ex)
-            {
-                throw;
+                if (file.Status != DownloadFileStatus.COMPLETED)
+                {
+                    throw new Exception("The download of " + fileName + " did not complete");
+                }
             }
             // Returns false when the file already existed or was downloaded; errors and downloads
             // that did not complete throw to the caller.
